@@ -4,7 +4,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Reflection;
-using GalviDex.Tools;
 
 namespace WTEdgecamLicenseCopy
 {

@@ -2,8 +2,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
-using GalviDex.Base;
-using GalviDex.Tools;
 using System.Drawing;
 using WTCOMPLib;
 using AxWTCOMPLib;
