@@ -502,14 +502,14 @@ namespace GalviDex.Base
 
 		public static void TransferTableData(WTADOConnectionWrapper connw, string tableFrom, string tableTo, string customSQL = "", string fields = "", string primaryField = "")
 		{
-			// An empty fields value becomes "*", so the two-brace template below is never chosen
-			// and the column list is always written out.
+			// An empty fields value becomes "*", which copies whole rows; a field list is written
+			// out for both tables.
 			if (fields.Length == 0)
 				fields = "*";
 
 			string defaultSQL;
 			if (customSQL.Length == 0) {
-				if (fields.Length == 0)
+				if (fields == "*")
 					defaultSQL = "INSERT INTO {1} SELECT {2} FROM {0}";
 				else
 					defaultSQL = "INSERT INTO {1} ({2}) SELECT {2} FROM {0}";
@@ -639,11 +639,10 @@ namespace GalviDex.Base
 		{
 			var action = new ADOConnectionAction(connw, sleepAfterCompletion, restoreClosedAfterCompletion);
 			try {
-				// CloseAfterCompletion is only ever false, so Dispose never closes the connection
-				// or sleeps.
+				// A connection opened here is closed again by Dispose.
 				if (!action.ConnW.IsOpened) {
 					log.Debug("ADOConnection is closed, opening it and marking for close after usage");
-					action.CloseAfterCompletion = false;
+					action.CloseAfterCompletion = true;
 
 					action.ConnW.Open ();
 				}

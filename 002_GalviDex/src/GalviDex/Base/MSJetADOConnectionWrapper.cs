@@ -3,6 +3,7 @@
 using System;
 using System.Data.OleDb;
 using System.Data.Odbc;
+using System.Data.Common;
 using ADOX;
 
 #endregion
@@ -85,9 +86,9 @@ namespace GalviDex.Base
 		/// </summary>
 		public static string GetConnectionString(string datasource, string systemDB)
 		{
-			var csb = new OleDbConnectionStringBuilder();
-			csb.Provider = MSJetOleDbProvider;
-			csb.DataSource = datasource;
+			var csb = new DbConnectionStringBuilder();
+			csb["Provider"] = MSJetOleDbProvider;
+			csb["Data Source"] = datasource;
 			if (!string.IsNullOrEmpty(systemDB))
 				csb.Add("Jet OLEDB:System Database", systemDB);
 			return csb.ConnectionString;

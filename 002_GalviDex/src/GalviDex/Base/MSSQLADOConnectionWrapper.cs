@@ -3,6 +3,7 @@
 using System;
 using System.Data.Odbc;
 using System.Data.OleDb;
+using System.Data.Common;
 
 
 #endregion
@@ -100,9 +101,9 @@ namespace GalviDex.Base
 
 		public override string GetConnectionString (bool DBM_compatibility_on = true)
 		{
-			var csb = new OleDbConnectionStringBuilder ();
-			csb.Provider = MSSQLOleDbProvider;
-			csb.DataSource = Datasource;
+			var csb = new DbConnectionStringBuilder ();
+			csb ["Provider"] = MSSQLOleDbProvider;
+			csb ["Data Source"] = Datasource;
 			// With DBM compatibility on, the string uses Trusted_Connection=yes; with it off, it
 			// uses Integrated Security=SSPI.
 			if (UseIntegratedSecurity) {

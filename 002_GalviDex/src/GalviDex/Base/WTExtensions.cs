@@ -25,5 +25,13 @@ namespace GalviDex.Base
 			}
 			return result.Append(text, start, text.Length - start).ToString();
 		}
+
+		/// <summary>
+		/// Each name with the prefix before it, e.g. "L_" and Orders give L_Orders.
+		/// </summary>
+		public static string[] PrefixNames(this string prefix, string[] names)
+		{
+			return names.Select(name => prefix + name).ToArray();
+		}
 	}
 }
