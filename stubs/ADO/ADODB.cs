@@ -149,6 +149,11 @@ namespace ADODB
             Run("INSERT INTO " + schema + ".sqlite_sequence (name, seq) VALUES (@p0, @p1)", table, seq);
         }
 
+        internal bool HasLinks
+        {
+            get { return Scalar("SELECT name FROM main.sqlite_master WHERE type = 'table' AND name = @p0", LinksTable) != null; }
+        }
+
         /// <summary>
         /// Makes each link of the database read as a table: its source file is attached and a
         /// temporary view under the link's name selects the remote table.
@@ -161,7 +166,7 @@ namespace ADODB
                 Run("DETACH DATABASE " + schema);
             linkViews.Clear();
             LinkedFiles.Clear();
-            if (Scalar("SELECT name FROM sqlite_master WHERE type = 'table' AND name = @p0", LinksTable) == null)
+            if (!HasLinks)
                 return;
             foreach (var link in Rows("SELECT name, source, remote FROM " + LinksTable))
             {

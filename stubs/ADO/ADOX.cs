@@ -65,7 +65,7 @@ namespace ADOX
             this.connection = connection;
             foreach (var row in connection.Rows("SELECT name FROM main.sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%' AND name <> @p0", ConnectionClass.LinksTable))
                 tables.Add(new TableClass { Name = (string)row[0], Type = "TABLE", Connection = connection, Schema = "main", SourceTable = (string)row[0] });
-            if (connection.Scalar("SELECT name FROM main.sqlite_master WHERE name = @p0", ConnectionClass.LinksTable) == null)
+            if (!connection.HasLinks)
                 return;
             foreach (var row in connection.Rows("SELECT name, source, remote FROM " + ConnectionClass.LinksTable))
             {
@@ -181,10 +181,7 @@ namespace ADOX
             var seed = column.Properties["Seed"];
             seed.Value = seq == null ? 1 : (int)(Convert.ToInt64(seq) + 1);
             seed.Attributes = 0x200 | (Type == "TABLE" ? 0x400 : 0);
-            var connection = Connection;
-            var schema = Schema;
-            var table = SourceTable;
-            seed.Changed = value => connection.SetSequence(schema, table, Convert.ToInt64(value) - 1);
+            seed.Changed = value => Connection.SetSequence(Schema, SourceTable, Convert.ToInt64(value) - 1);
         }
 
         public Keys Keys
