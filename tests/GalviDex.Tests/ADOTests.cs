@@ -228,6 +228,10 @@ namespace GalviDex.Tests
             sql.Password = "pw";
             Assert.Contains(";User ID=joe;Password=pw;", sql.GetConnectionString(false));
             Assert.Contains("Uid=joe;Pwd=pw", sql.GetLinkProviderString);
+
+            var fromString = new MSSQLADOConnectionWrapper("Provider=SQLOLEDB;Data Source=srv01;Initial Catalog=shop");
+            Assert.Contains(";Initial Catalog=shop;", fromString.GetConnectionString());
+            Assert.Contains(";DATABASE=shop;", fromString.GetLinkProviderString);
         }
     }
 }

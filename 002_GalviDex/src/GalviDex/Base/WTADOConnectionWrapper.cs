@@ -51,6 +51,15 @@ namespace GalviDex.Base
 			Database = Value(csb, odbc ? "DATABASE" : "Initial Catalog");
 		}
 
+		/// <summary>
+		/// Lets a data source string stand where a GenericDataSource is taken, so that a string reaches
+		/// a derived wrapper's Init(GenericDataSource).
+		/// </summary>
+		public static implicit operator GenericDataSource(string dataSourceString)
+		{
+			return new GenericDataSource(dataSourceString);
+		}
+
 		static string Value(DbConnectionStringBuilder csb, string key)
 		{
 			object value;
@@ -106,11 +115,6 @@ namespace GalviDex.Base
 		protected WTADOConnectionWrapper(GenericDataSource gds)
 		{
 			Init(gds);
-		}
-
-		public GenericDataSource Init(string datasource)
-		{
-			return Init(new GenericDataSource(datasource));
 		}
 
 		public GenericDataSource Init(GenericDataSource genericDS)
