@@ -12,7 +12,15 @@ using Mono.Data.Sqlite;
 
 namespace ADODB
 {
-    public class ConnectionClass
+    /// <summary>
+    /// The connection as a catalog hands it out.
+    /// </summary>
+    public interface Connection
+    {
+        void Close();
+    }
+
+    public class ConnectionClass : Connection
     {
         internal const string LinksTable = "ADOX_Links";
         static readonly Regex CheckIdent = new Regex(@"^\s*DBCC\s+CHECKIDENT\s*\(\s*'((?:[^']|'')*)'\s*,\s*RESEED\s*\)\s*;?\s*$", RegexOptions.IgnoreCase);
@@ -49,7 +57,7 @@ namespace ADODB
             var reseed = CheckIdent.Match(CommandText);
             if (reseed.Success)
             {
-                var table = reseed.Groups[1].Value.Replace("''", "'");
+                var table = RemoteTable(reseed.Groups[1].Value.Replace("''", "'"));
                 SetSequence("main", table, Convert.ToInt64(Scalar("SELECT COALESCE(MAX(rowid), 0) FROM main." + Quote(table))));
                 RecordsAffected = 0;
                 return new Recordset(null);
@@ -229,6 +237,13 @@ namespace ADODB
         public bool EOF
         {
             get { return values.Count == 0; }
+        }
+
+        /// <summary>
+        /// Nothing is left open: the row was read when the recordset was made.
+        /// </summary>
+        public void Close()
+        {
         }
 
         public Fields Fields

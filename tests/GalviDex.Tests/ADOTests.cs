@@ -169,14 +169,23 @@ namespace GalviDex.Tests
         }
 
         [Fact]
+        public void SortingEndsOnTablesThatReferToEachOther()
+        {
+            var mdb = Mdb("shop",
+                "CREATE TABLE A (id INTEGER PRIMARY KEY, bId INTEGER REFERENCES B(id))",
+                "CREATE TABLE B (id INTEGER PRIMARY KEY, aId INTEGER REFERENCES A(id))");
+            Assert.Equal(new[] { "B", "A" }, WTADOExtensions.GetTablesSortedByRelations(mdb));
+        }
+
+        [Fact]
         public void FixSequenceRaisesAJetSeedThroughTheLink()
         {
             var back = Mdb("back", Orders, ThreeOrders);
             SetSeed(back, "Orders", 2);
             var front = Mdb("front");
-            WTADOExtensions.AddLinkedTables(front, "", back.Datasource, new[] { "Orders" });
+            WTADOExtensions.AddLinkedTables(front, "L_", back.Datasource, new[] { "Orders" });
 
-            WTADOExtensions.FixSequence(front, new[] { "Orders" });
+            WTADOExtensions.FixSequence(front, new[] { "L_Orders" });
 
             back.Open();
             Assert.Equal(4, Seed(back, "Orders"));

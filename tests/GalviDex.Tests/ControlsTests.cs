@@ -125,8 +125,11 @@ namespace GalviDex.Tests
 
             box.BorderStyle = BorderStyle.FixedSingle;
             box.StretchFactor = 1;
-            box.WTCPicture = null;
+            box.WTCPicture = Picture(10, 10);
             Assert.Equal(new Size(198, 98), box.Image.Size);
+
+            box.WTCPicture = null;
+            Assert.Null(box.Image);
             Assert.Null(box.WTCPicture);
         }
 

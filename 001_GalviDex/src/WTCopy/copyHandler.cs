@@ -97,12 +97,12 @@ namespace WTCopy
 		/// </summary>
 		private List<string> GetCSValues(string values)
 		{
-			var parser = new TextFieldParser (new StringReader(values));
+			var parser = new TextFieldParser (new StringReader(values ?? ""));
 			parser.Delimiters = new[] { "," };
 			parser.HasFieldsEnclosedInQuotes = true;
 			parser.TrimWhiteSpace = true;
 
-			return parser.ReadFields ().ToList ();
+			return (parser.ReadFields () ?? new string[0]).ToList ();
 		}
 
 		private List<VersionFolder> GetVersions()

@@ -37,7 +37,8 @@ namespace GalviDex.Controls
 				axWTCompObject.run (control);
 			} catch {
 			} finally {
-				Marshal.ReleaseComObject (control);
+				if (control != null)
+					Marshal.ReleaseComObject (control);
 			}
 		}
 	}
@@ -58,7 +59,8 @@ namespace GalviDex.Controls
 				axWTCompObject.run (control);
 			} catch {
 			} finally {
-				Marshal.ReleaseComObject (control);
+				if (control != null)
+					Marshal.ReleaseComObject (control);
 			}
 		}
 	}

@@ -23,7 +23,7 @@ namespace GalviDex.Controls
 			//Don't call InitializeComponent at designtime.Ths causes problems since the
 			//Forms.Template dll has no own Variables storing, in the Form is the attribute
 			//initializing missing (so the editor thinks the variables are null).
-			if (Site != null && Site.DesignMode) {
+			if (LicenseManager.UsageMode == LicenseUsageMode.Designtime) {
 				return;
 			}
 			

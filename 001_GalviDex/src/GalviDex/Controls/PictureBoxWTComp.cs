@@ -31,12 +31,18 @@ namespace GalviDex.Controls
 			set {
 				if (value == null) {
 					this.Image = null;
+					wtc.set_bin_data (value);
+					return;
 				}
 				wtc.set_bin_data (value);
 				var borderOffset = this.BorderStyle == BorderStyle.None ? 0 : 2;
 				using (var ms = new MemoryStream(wtc.get_png((int)(this.Width * StretchFactor) - borderOffset, (int)(this.Height * StretchFactor) - borderOffset, 100)))
+				using (var png = Image.FromStream (ms))
 				{
-					this.Image = Image.FromStream (ms);
+					var old = this.Image;
+					this.Image = new Bitmap (png);
+					if (old != null)
+						old.Dispose ();
 				}
 			}
 		}

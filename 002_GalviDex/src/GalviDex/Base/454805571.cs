@@ -73,7 +73,7 @@ namespace GalviDex.Base
 
 		/// <summary>
 		/// This shared static counter adds up the retry wait across the recursive calls and is
-		/// reset to 0 after a retry succeeds.
+		/// reset to 0 after a retry succeeds or the delete fails for good.
 		/// </summary>
 		private static int TotalDeleteWaitTime;
 
@@ -92,6 +92,7 @@ namespace GalviDex.Base
 				}
 				else
 				{
+					TotalDeleteWaitTime = 0;
 					throw e;
 				}
 			}
@@ -145,6 +146,7 @@ namespace GalviDex.Base
 			var catDB = new CatalogClass();
 			catDB.let_ActiveConnection(MSJetADOConnectionWrapper.GetConnectionString(targetAccessDB));
 			AddLinkedTables(catDB, linkPrefix, dataDBDatasourceString, origTableNames, secureDBDataSource);
+			((ADODB.Connection)catDB.ActiveConnection).Close();
 		}
 
 		// Add tables via ADOX
@@ -182,6 +184,7 @@ namespace GalviDex.Base
 		{
 			var cat = new CatalogClass();
 			cat.Create(MSJetADOConnectionWrapper.GetConnectionString(mdbPath));
+			((ADODB.Connection)cat.ActiveConnection).Close();
 		}
 
 		#region Tables ordering
@@ -229,6 +232,7 @@ namespace GalviDex.Base
 		{
 			if (from[tbl].processed)
 				return;
+			from[tbl].processed = true;
 
 			// A related name that is not a dictionary key throws KeyNotFoundException, which the
 			// caller wraps.
@@ -237,7 +241,6 @@ namespace GalviDex.Base
 					ProcessTableRelations(from, to, relTbl);
 			}
 			to.Add(tbl);
-			from[tbl].processed = true;
 		}
 
 		#endregion
@@ -456,7 +459,8 @@ namespace GalviDex.Base
 			catch (Exception err) {
 				log.Error ("FixSequence: Error happened when fixing the seed number for {0}.{1}", tableName, colName);
 				WTDebug.Exception2Console (err);
-				throw err;
+				if (throwOnMissingTable)
+					throw err;
 			}
 		}
 
@@ -493,9 +497,21 @@ namespace GalviDex.Base
 			foreach (var tableMeta in tableMetas) {
 				if (tableMeta.HasAutoincrementColumn) {
 					log.Info ("Fixing sequence for {0}", tableMeta.Name);
-					FixSequence (openAndCloseCurrentConnection, tableMeta.Name, tableMeta.AutoincrementColumn.Name, throwOnMissingTable);
+					FixSequence (openAndCloseCurrentConnection, openAndCloseCurrentConnection == connw ? tableMeta.Name : GetRemoteTableName (connw, tableMeta.Name), tableMeta.AutoincrementColumn.Name, throwOnMissingTable);
 				}
 			}
+			if (openAndCloseCurrentConnection != connw)
+				openAndCloseCurrentConnection.Close ();
+		}
+
+		/// <summary>
+		/// The name of the table that a link refers to in its source database.
+		/// </summary>
+		static string GetRemoteTableName (WTADOConnectionWrapper connw, string linkName)
+		{
+			var catDB = new CatalogClass ();
+			catDB.let_ActiveConnection (connw.Connection);
+			return catDB.Tables [linkName].Properties [JetOleDb_RemoteTableName_PropKey].Value.ToString ();
 		}
 
 		#endregion
@@ -538,9 +554,14 @@ namespace GalviDex.Base
 		{		
 			object recAffected;
 			var rs = connw.Connection.Execute(sql, out recAffected, 64);
-			if (rs.EOF)
-				throw new WTRecordNotFoundException ("Error! No records found");
-			return rs.Fields [0].Value;
+			try {
+				if (rs.EOF)
+					throw new WTRecordNotFoundException ("Error! No records found");
+				return rs.Fields [0].Value;
+			}
+			finally {
+				rs.Close ();
+			}
 		}
 
 		/// <summary>

@@ -151,6 +151,7 @@ namespace GalviDex.Base
 				// A table with no rows gives a DBNull max, so the seed becomes 1; otherwise it is
 				// max+1, for example 41 when the highest key is 40.
 				var newSeedVal = dbset.Fields["MaxIdent"].Value is System.DBNull ? 1 : (int)dbset.Fields["MaxIdent"].Value;
+				dbset.Close();
 
 				// The seed is only ever raised, never lowered; an equal value counts as no change.
 				if (newSeedVal <= currentSeedVal) {

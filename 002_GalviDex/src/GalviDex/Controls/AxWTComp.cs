@@ -26,7 +26,7 @@ namespace GalviDex.Controls
         public AxWTComp()
         {
             // This call is required by the Windows.Forms Designer.
-            if (this.Site != null && this.Site.DesignMode)
+            if (LicenseManager.UsageMode == LicenseUsageMode.Designtime)
                 return;
 
             InitializeComponent();   
@@ -205,7 +205,8 @@ namespace GalviDex.Controls
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(config);
+                if (config != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(config);
             }
         }
     }  
@@ -234,7 +235,8 @@ namespace GalviDex.Controls
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(config);
+                if (config != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(config);
             }
         }
     }

@@ -48,14 +48,19 @@ namespace GalviDex.Controls
                 if (value == null)
                 {
                     this.Image = null;
+                    wtc.set_bin_data(value);
+                    return;
                 }
                 wtc.set_bin_data(value);
                 int borderwidth = BorderStyle != BorderStyle.None ? 2 : 0;
                 // Example: a 200x100 control with a border requests (int)214.0-2 = 212 by
                 // (int)107.0-2 = 105 pixels.
                 using (MemoryStream ms = new MemoryStream((byte[])wtc.get_png((int)(this.Width * StretchFactor) - borderwidth, (int)(this.Height * StretchFactor) - borderwidth, 100)))
+                using (Image png = Image.FromStream(ms))
                 {
-                    this.Image = Image.FromStream(ms);
+                    Image old = this.Image;
+                    this.Image = new Bitmap(png);
+                    old?.Dispose();
                 }
             }
         }
