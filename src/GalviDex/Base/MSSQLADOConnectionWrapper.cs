@@ -113,9 +113,9 @@ namespace GalviDex.Base
 					csb ["Integrated Security"] = "SSPI";
 			}
 			else if ((DBM_compatibility_on || !IsPasswordless) && !String.IsNullOrEmpty (UserId)) {
-				csb ["User ID"] = String.Format ("{0}", UserId);
+				csb ["User ID"] = UserId;
 				if (!IsPasswordless)
-					csb ["Password"] = String.Format ("{0}", Password);
+					csb ["Password"] = Password;
 			}
 			if (DbSpecificInfo != null)
 				csb ["Initial Catalog"] = DbSpecificInfo.Catalog;

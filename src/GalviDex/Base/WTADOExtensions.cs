@@ -605,7 +605,7 @@ namespace GalviDex.Base
 				connw.Connection.Execute(sql, out recAffected, 128);
 			} 
 
-			log.Debug("Query affected {0} records", recAffected, 0);
+			log.Debug("Query affected {0} records", recAffected);
 			return Convert.ToInt32(recAffected);
 		}
 

@@ -189,11 +189,9 @@ namespace GalviDex.Controls
         public virtual void SetConfig()
         {
             WTComp_Action config = null;
-            WTComp comp = null;
             try
             {
                 config = new WTComp_ActionClass();
-                comp = new WTCompClass();
 
                 config.type((int)tagWTCompActionType.WTCA_SET_CONFIG);
                 config.set("ActiveXDisplay_Flags", 5);
@@ -219,11 +217,9 @@ namespace GalviDex.Controls
         public override void SetConfig()
         {
             WTComp_Action config = null;
-            WTComp comp = null;
             try
             {
                 config = new WTComp_ActionClass();
-                comp = new WTCompClass();
 
                 config.type((int)tagWTCompActionType.WTCA_SET_CONFIG);
                 config.set("ActiveXDisplay_Flags", 6);

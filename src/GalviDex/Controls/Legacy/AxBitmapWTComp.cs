@@ -30,7 +30,6 @@ namespace GalviDex.Controls
 			// Any failure while configuring is swallowed; the value is still assigned afterwards.
 			try {
 				control = new WTComp_Action ();
-				var ignore = new WTComp ();
 				control.type (tagWTCompActionType.WTCOMP_ACTION_SET);
 				control.set ("ActiveXDisplay_Flags", 5); // 4 = dont send button events, 1 = send mouse click event
 				control.set ("BLOB_ForceConvertMetafile", false);
@@ -50,7 +49,6 @@ namespace GalviDex.Controls
 			WTComp_Action control = null;
 			try {
 				control = new WTComp_Action ();
-				var ignore = new WTComp ();
 				control.type (tagWTCompActionType.WTCOMP_ACTION_SET);
 				// 6 keeps bit 4 (no button events) but replaces bit 1 (mouse click event) of the
 				// base setting with bit 2.

@@ -63,8 +63,8 @@ namespace GalviDex.Controls
 
 
 			//set the texts
-			lblMsg.Text = String.Format(WTLang.GetMsgSafe (342, "The file you are trying to link is not located within the configured path.\nWhat do you want to do with the file {0}?"), Path.GetFileName(this.filename));
-			lblDoForAll.Text = String.Format(WTLang.GetMsgSafe (343, "Do this for all {0} remaining items"), this.numberOfItems);
+			lblMsg.Text = String.Format(WTLang.GetMsgSafe ((int)TxtMsg.EWA_TXT_ENGINEERING_PARTIALLOADING, "The file you are trying to link is not located within the configured path.\nWhat do you want to do with the file {0}?"), Path.GetFileName(this.filename));
+			lblDoForAll.Text = String.Format(WTLang.GetMsgSafe ((int)TxtMsg.EWA_TXT_ENGINEERING_PARTIALLOADING_ALL, "Do this for all {0} remaining items"), this.numberOfItems);
 			// The checkbox only makes sense with more than one item.
 			lblDoForAll.Visible = this.numberOfItems > 1;
 			this.Text = WTForms.DefaultMessageHeader;
@@ -79,9 +79,9 @@ namespace GalviDex.Controls
 		private EPDialogResult ShowDialog(EPDialogResult CancelOrIgnore){
 
 			if (EPDialogResult.Ignore == CancelOrIgnore){
-				btnIgnoreCancel.Text = WTLang.GetMsgSafe (340, "Ignore");
+				btnIgnoreCancel.Text = WTLang.GetMsgSafe ((int)TxtMsg.EWA_TXT_ENGINEERING_PARTIALLOADING_IGNORE, "Ignore");
 			}else{
-				btnIgnoreCancel.Text = WTLang.GetMsgSafe (341, "Cancel");
+				btnIgnoreCancel.Text = WTLang.GetMsgSafe ((int)TxtMsg.EWA_TXT_ENGINEERING_PARTIALLOADING_CANCEL, "Cancel");
 			}
 
 
